@@ -1,0 +1,9 @@
+using GalaSoft.MvvmLight;
+
+namespace VoxelBox.ViewModel
+{
+    public class WelcomeViewModel : ViewModelBase
+    {
+        public WelcomeViewModel() { }
+    }
+}
