@@ -1,4 +1,3 @@
-using GalaSoft.MvvmLight.Messaging;
 using System.Windows;
 using System.Windows.Controls;
 using VoxelBox.Views;

@@ -74,4 +74,7 @@ namespace VoxelBox.Annotations
 
     [AttributeUsage(AttributeTargets.All)]
     public sealed class NoReorder : Attribute { }
+
+    [AttributeUsage(AttributeTargets.Parameter | AttributeTargets.Property | AttributeTargets.Field)]
+    public sealed class NotNullAttribute : Attribute { }
 }
