@@ -16,7 +16,7 @@ namespace VoxelBox.Utility
 			Color white = Color.FromRgb (Convert.ToByte (255), Convert.ToByte (255), Convert.ToByte (255));
 
 			if (S == 0.0f) {
-				return white;
+				return Color.FromRgb (Convert.ToByte (V * 255f), Convert.ToByte (V * 255f), Convert.ToByte (V * 255f));
 			}
 
 			if (V == 0.0f) {

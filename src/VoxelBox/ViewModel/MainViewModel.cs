@@ -107,6 +107,7 @@ namespace VoxelBox.ViewModel
 
 			MainModel.PrefabLabels.Clear ();
 			MainModel.PrefabLabels.Add (MainModel.GetDefaultPrefab ());
+			MainModel.SelectedPrefab = MainModel.PrefabLabels [0];
 			MainModel.SavedColors.Clear ();
 
 			ResetCamera ();

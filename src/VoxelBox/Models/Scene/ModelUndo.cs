@@ -25,40 +25,38 @@ namespace VoxelBox.Models
 
         public List<Voxel> Undo()
         {
-            if (UndoStack.Count < 2 && UndoIndex < 1)
+            if (UndoStack.Count < 2)
                 return null;
 
-            RedoIndex = ((RedoIndex) + 1);
+            RedoStack.Insert(0, UndoStack[0]);
+            UndoStack.RemoveAt(0);
 
-            UndoIndex = UndoIndex == 0 ? 0 : UndoIndex - 1;
-
-            return UndoStack[UndoIndex];
+            return new List<Voxel>(UndoStack[0]);
         }
         public List<Voxel> Redo()
         {
-            if (RedoIndex - 1 != UndoStack.Count)
-                UndoIndex++;
-
-            RedoIndex = RedoIndex == 0 ? 0 : RedoIndex - 1;
-
-            if (RedoStack.Count == 0 || RedoIndex < 0)
+            if (RedoStack.Count == 0)
                 return null;
 
-            return RedoStack[RedoIndex];
+            UndoStack.Insert(0, RedoStack[0]);
+            RedoStack.RemoveAt(0);
+
+            return new List<Voxel>(UndoStack[0]);
         }
 
         public void SaveUndoAction(List<Voxel> voxels)
         {
-            if (RedoIndex > 0)
-            {
-                for (int i = 0; i < RedoIndex; i++)
-                {
-                    RedoStack.RemoveAt(0);
-                }
-            }
+            RedoStack.Clear();
 
             System.Collections.Generic.List<Voxel> model = new List<Voxel>(voxels);
             UndoStack.Insert(0, model);
+        }
+
+        public void Clear()
+        {
+            UndoStack.Clear();
+            RedoStack.Clear();
+            UndoStack.Add(new List<Voxel>());
         }
 
         public string UndoStackData()

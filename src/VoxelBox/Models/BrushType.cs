@@ -1,0 +1,3 @@
+namespace VoxelBox.Models {
+    public enum BrushType { Default, Repaint, ColorPick, Replace, Focus }
+}
