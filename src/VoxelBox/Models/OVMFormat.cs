@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text;
 using System.Windows.Media.Media3D;
 
 namespace VoxelBox.Models {
@@ -108,7 +110,8 @@ namespace VoxelBox.Models {
             i = 0;
 
             foreach (int index in vl.SelectMany(voxel => voxel.Mesh.Model.TriangleIndices)) {
-                Indices[i++] = (uint) index;
+                Indices[i] = (uint) (index + i / vl[0].Mesh.Model.TriangleIndices.Count * vl[0].Mesh.Model.Positions.Count);
+                i++;
             }
 
             IndicesLength = (uint) (Indices.Length * 4);
@@ -139,6 +142,41 @@ namespace VoxelBox.Models {
             }
 
             ColorLength = (uint) (Colors.Length * 4);
+        }
+
+        /// <summary>
+        /// Writes the chunks in the order of their IDs: each is its ID, its length, then its data.
+        /// </summary>
+        public void Write(string path) {
+            using (BinaryWriter writer = new BinaryWriter(File.Create(path))) {
+                writer.Write(_headerID);
+                writer.Write(HeaderLength);
+                writer.Write(VersionMajor);
+                writer.Write(VersionMinor);
+                writer.Write(Encoding.Unicode.GetBytes(HeaderMeshName + "\0"));
+                writer.Write(HeaderVertexCount);
+                writer.Write(HeaderIndexCount);
+
+                WriteChunk(writer, _positionID, PositionLength, Positions);
+
+                writer.Write(_indicesID);
+                writer.Write(IndicesLength);
+                foreach (uint index in Indices) {
+                    writer.Write(index);
+                }
+
+                WriteChunk(writer, _normalID, NormalLength, Normals);
+                WriteChunk(writer, _colorID, ColorLength, Colors);
+                writer.Write(_endID);
+            }
+        }
+
+        private static void WriteChunk(BinaryWriter writer, byte id, uint length, float[] values) {
+            writer.Write(id);
+            writer.Write(length);
+            foreach (float value in values) {
+                writer.Write(value);
+            }
         }
     }
 }

@@ -1,0 +1,3 @@
+namespace VoxelBox.Models {
+    public enum ExportFormat { OBJ, OVM }
+}
