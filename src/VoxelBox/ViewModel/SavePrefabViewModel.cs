@@ -27,6 +27,7 @@ namespace VoxelBox.ViewModel
                 {
                     _editPrefab = value;
                     RaisePropertyChanged("EditPrefab");
+                    RaisePropertyChanged("VoxelCountText");
                 }
             }
         }
