@@ -154,7 +154,7 @@ namespace VoxelBox.Models
         public Rectangle SelectedSavedRectangle {
             get { return _selectedSavedRectangle; }
             set {
-                if (_selectedSavedRectangle == null || !(_selectedSavedRectangle.Fill as SolidColorBrush).Color.Equals((value.Fill as SolidColorBrush).Color)) {
+                if (value != null && (_selectedSavedRectangle == null || !(_selectedSavedRectangle.Fill as SolidColorBrush).Color.Equals((value.Fill as SolidColorBrush).Color))) {
                     _selectedSavedRectangle = value;
                     RaisePropertyChanged("SelectedSavedRectangle");
                     Brush newColor = _selectedSavedRectangle.Fill;
