@@ -20,24 +20,27 @@ namespace VoxelBox.Utility
 		public const string DataDirName = "Data\\";
 		public const string BackupSaveName = "Backup";
 		public const string ProjectFileType = "vbox";
-		private const string PreferencesFileName = "Preferences.xml";
+		private const string ProjectFilter = "VoxelBox project (*." + ProjectFileType + ")|*." + ProjectFileType;
 
 		private static string DataDirectory {
 			get { return Path.Combine (AppDomain.CurrentDomain.BaseDirectory, DataDirName); }
 		}
 
+		private static string PreferencesPath {
+			get { return Path.Combine (DataDirectory, "Preferences.xml"); }
+		}
+
 		public static void SavePreferences(Preferences preferences) {
 			Directory.CreateDirectory (DataDirectory);
-			using (FileStream stream = File.Create (Path.Combine (DataDirectory, PreferencesFileName))) {
+			using (FileStream stream = File.Create (PreferencesPath)) {
 				new XmlSerializer (typeof(Preferences)).Serialize (stream, preferences);
 			}
 		}
 
 		/// Fills the preferences from the saved file; without one (the first start) they keep their defaults.
 		public static void LoadPreferences(Preferences preferences) {
-			string path = Path.Combine (DataDirectory, PreferencesFileName);
-			if (File.Exists (path)) {
-				using (FileStream stream = File.OpenRead (path)) {
+			if (File.Exists (PreferencesPath)) {
+				using (FileStream stream = File.OpenRead (PreferencesPath)) {
 					preferences.CopyFrom ((Preferences)new XmlSerializer (typeof(Preferences)).Deserialize (stream));
 				}
 			}
@@ -46,7 +49,7 @@ namespace VoxelBox.Utility
 		public static void SaveProject(MainModel model) {
 			SaveFileDialog fileDialog = new SaveFileDialog ();
 			fileDialog.DefaultExt = ProjectFileType;
-			fileDialog.Filter = String.Format ("VoxelBox project (*.{0})|*.{0}", ProjectFileType);
+			fileDialog.Filter = ProjectFilter;
 
 			if (fileDialog.ShowDialog () == true) {
 				SaveProjectWithoutWindow (model, fileDialog.FileName);
@@ -66,7 +69,7 @@ namespace VoxelBox.Utility
 		/// Returns false when no file was chosen.
 		public static bool LoadProject(MainModel model) {
 			OpenFileDialog fileDialog = new OpenFileDialog ();
-			fileDialog.Filter = String.Format ("VoxelBox project (*.{0})|*.{0}", ProjectFileType);
+			fileDialog.Filter = ProjectFilter;
 
 			if (fileDialog.ShowDialog () != true) {
 				return false;

@@ -13,7 +13,6 @@ namespace VoxelBox.Utility
 			long i;
 			Color outcol = new Color ();
 			Color back = Color.FromRgb (Convert.ToByte (0), Convert.ToByte (0), Convert.ToByte (0));
-			Color white = Color.FromRgb (Convert.ToByte (255), Convert.ToByte (255), Convert.ToByte (255));
 
 			if (S == 0.0f) {
 				return Color.FromRgb (Convert.ToByte (V * 255f), Convert.ToByte (V * 255f), Convert.ToByte (V * 255f));
