@@ -446,6 +446,7 @@ namespace VoxelBox.Models
                                             foreach (var placedVoxel in PlacedVoxels.Where(placedVoxel => placedVoxel.PositionY == newVoxel.PositionY && placedVoxel.PositionX == newVoxel.PositionX && placedVoxel.PositionZ == newVoxel.PositionZ)) {
                                                 ModelGroup.Children.Remove(placedVoxel.Geometry);
                                             }
+                                            PlacedVoxels.RemoveAll(placedVoxel => placedVoxel.PositionY == newVoxel.PositionY && placedVoxel.PositionX == newVoxel.PositionX && placedVoxel.PositionZ == newVoxel.PositionZ);
                                         } else
                                             continue;
                                     }

@@ -21,6 +21,7 @@ namespace VoxelBox.ViewModel
 	{
 		#region Fields
 		private MirrorAxis _selectedMirrorAxis;
+		private bool _isQuitting;
 
 		#region Relay Commands
 		private RelayCommand _newSceneCommand;
@@ -200,10 +201,12 @@ namespace VoxelBox.ViewModel
 
 				if (MainModel.PlacedVoxels.Count > 0) {
 					if (MessageBoxResult.Yes == MessageBox.Show ("You will lose all your unsaved progress.\nQuit the application?", "Closing...", MessageBoxButton.YesNo, MessageBoxImage.Exclamation, MessageBoxResult.No)) {
+						_isQuitting = true;
 						Formatter.SavePreferences (Preferences);
 						Application.Current.Shutdown ();
 					}
 				} else {
+					_isQuitting = true;
 					Formatter.SavePreferences (Preferences);
 					Application.Current.Shutdown ();
 				}
@@ -217,6 +220,10 @@ namespace VoxelBox.ViewModel
 			}
 		}
 		private void ForceQuitApp(MainView mv){
+			// Closing follows Shutdown after File > Exit or Esc, which has already asked.
+			if (_isQuitting) {
+				return;
+			}
 
 			if (Preferences.WarningForceQuit == false) {
 				Formatter.SaveProjectWithoutWindow (MainModel, String.Format ("{0}{1}{2}.{3}", AppDomain.CurrentDomain.BaseDirectory, Formatter.DataDirName, Formatter.BackupSaveName, Formatter.ProjectFileType));

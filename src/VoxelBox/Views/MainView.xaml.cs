@@ -54,12 +54,12 @@ namespace VoxelBox.Views
             ViewModel.MainModel.SceneRightClickCommand.Execute(e);
         }
 
-        private void Viewport_Scene_MouseWheel(object sender, MouseWheelEventArgs e)
+        private void Grid_Viewport_MouseWheel(object sender, MouseWheelEventArgs e)
         {
             ViewModel.MainModel.ZoomCameraCommand.Execute(e);
         }
 
-        private void Viewport_Scene_MouseMove(object sender, MouseEventArgs e)
+        private void Grid_Viewport_MouseMove(object sender, MouseEventArgs e)
         {
             ViewModel.MainModel.OrbitCameraCommand.Execute(e);
         }

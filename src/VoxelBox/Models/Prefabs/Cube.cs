@@ -110,15 +110,15 @@ namespace VoxelBox.Models.Prefabs {
             Model.Normals.Add(new Vector3D(0, -1, 0));
             Model.Normals.Add(new Vector3D(0, -1, 0));
             //left normals
-            Model.Normals.Add(new Vector3D(1, 0, 0));
-            Model.Normals.Add(new Vector3D(1, 0, 0));
-            Model.Normals.Add(new Vector3D(1, 0, 0));
-            Model.Normals.Add(new Vector3D(1, 0, 0));
+            Model.Normals.Add(new Vector3D(-1, 0, 0));
+            Model.Normals.Add(new Vector3D(-1, 0, 0));
+            Model.Normals.Add(new Vector3D(-1, 0, 0));
+            Model.Normals.Add(new Vector3D(-1, 0, 0));
             //right normals
-            Model.Normals.Add(new Vector3D(-1, 0, 0));
-            Model.Normals.Add(new Vector3D(-1, 0, 0));
-            Model.Normals.Add(new Vector3D(-1, 0, 0));
-            Model.Normals.Add(new Vector3D(-1, 0, 0));
+            Model.Normals.Add(new Vector3D(1, 0, 0));
+            Model.Normals.Add(new Vector3D(1, 0, 0));
+            Model.Normals.Add(new Vector3D(1, 0, 0));
+            Model.Normals.Add(new Vector3D(1, 0, 0));
             //back normals
             Model.Normals.Add(new Vector3D(0, 0, 1));
             Model.Normals.Add(new Vector3D(0, 0, 1));
