@@ -443,10 +443,10 @@ namespace VoxelBox.Models
                                         /* If the override flag is set, the voxels at that position are removed
                                          * from the group and the new voxel is placed. Otherwise the new voxel is skipped. */
                                         if (OverrideVoxels) {
-                                            foreach (var placedVoxel in PlacedVoxels.Where(placedVoxel => placedVoxel.PositionY == newVoxel.PositionY && placedVoxel.PositionX == newVoxel.PositionX && placedVoxel.PositionZ == newVoxel.PositionZ)) {
+                                            foreach (var placedVoxel in PlacedVoxels.Where(placedVoxel => placedVoxel.PositionY == newVoxel.PositionY && placedVoxel.PositionX == newVoxel.PositionX && placedVoxel.PositionZ == newVoxel.PositionZ).ToList()) {
                                                 ModelGroup.Children.Remove(placedVoxel.Geometry);
+                                                PlacedVoxels.Remove(placedVoxel);
                                             }
-                                            PlacedVoxels.RemoveAll(placedVoxel => placedVoxel.PositionY == newVoxel.PositionY && placedVoxel.PositionX == newVoxel.PositionX && placedVoxel.PositionZ == newVoxel.PositionZ);
                                         } else
                                             continue;
                                     }
