@@ -399,6 +399,8 @@ namespace VoxelBox.Models
             if (hit == null)
                 return;
             RayMeshGeometry3DHitTestResult result = hit as RayMeshGeometry3DHitTestResult;
+            if (result == null)
+                return;
             double hackOffset = 0.001;
 
             //Setting up the mouse down click and up click coordinates
@@ -468,10 +470,10 @@ namespace VoxelBox.Models
 
 
                 case BrushType.Repaint:
-                    /* If the summed drag distance is zero, searches in the PlacedVoxels for
+                    /* If the drag distance is zero on every axis, searches in the PlacedVoxels for
                      * one where the Geometry is the same as the clicked model. If there is one, it changes
                      * the color with the ChangeVoxelColor() method, and breaks out of the loop. */
-                    if (diffX + diffY + diffZ == 0) {
+                    if (diffX == 0 && diffY == 0 && diffZ == 0) {
                         var mouseDownModel3D = result.ModelHit;
                         foreach (var voxel in PlacedVoxels.Where(placedVoxel => placedVoxel.Geometry.Equals(mouseDownModel3D))) {
                             /* Method activated when single clicking with the repaint tool */
