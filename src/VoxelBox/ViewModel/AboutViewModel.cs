@@ -33,7 +33,7 @@ namespace VoxelBox.ViewModel
         {
             get
             {
-                return _closeCommand ?? new RelayCommand<Window>(Close);
+                return _closeCommand ?? (_closeCommand = new RelayCommand<Window>(Close));
             }
         }
         private void Close(Window win)
@@ -45,7 +45,7 @@ namespace VoxelBox.ViewModel
         {
             get
             {
-                return _documentationCommand ?? new RelayCommand(Documentation);
+                return _documentationCommand ?? (_documentationCommand = new RelayCommand(Documentation));
             }
         }
         private void Documentation()

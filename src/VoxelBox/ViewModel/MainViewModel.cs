@@ -41,7 +41,7 @@ namespace VoxelBox.ViewModel
 
 		private RelayCommand _mirrorSceneCommand;
 		private RelayCommand<int> _hotkeySelectBrushCommand;
-		private RelayCommand _inportImageCommand;
+		private RelayCommand _importImageCommand;
 		#endregion
 		#endregion
 
@@ -117,7 +117,7 @@ namespace VoxelBox.ViewModel
 		#region Reset camera command
 		public RelayCommand ResetCameraCommand {
 			get {
-				return _resetCameraCommand ?? new RelayCommand (ResetCamera);
+				return _resetCameraCommand ?? (_resetCameraCommand = new RelayCommand (ResetCamera));
 			}
 		}
 		private void ResetCamera()
@@ -375,7 +375,7 @@ namespace VoxelBox.ViewModel
 		#region Brush Model commands
 		public RelayCommand<int> HotkeySelectBrushCommand {
 			get {
-				return _hotkeySelectBrushCommand ?? new RelayCommand<int> (HotkeySelectBrush);
+				return _hotkeySelectBrushCommand ?? (_hotkeySelectBrushCommand = new RelayCommand<int> (HotkeySelectBrush));
 			}
 		}
 		private void HotkeySelectBrush(int i = 0) {
@@ -415,7 +415,7 @@ namespace VoxelBox.ViewModel
 		#region Image Import Command
 		public RelayCommand ImportImageCommand {
 			get {
-				return _inportImageCommand ?? new RelayCommand (ImportImage);
+				return _importImageCommand ?? (_importImageCommand = new RelayCommand (ImportImage));
 			}
 		}
 		private void ImportImage() {

@@ -82,7 +82,7 @@ namespace VoxelBox.ViewModel
             get
             {
                 return _cancelCommand
-                    ?? new RelayCommand<Window>(Cancel);
+                    ?? (_cancelCommand = new RelayCommand<Window>(Cancel));
             }
         }
         private void Cancel(Window win)
@@ -118,7 +118,7 @@ namespace VoxelBox.ViewModel
             get
             {
                 return _saveCommand
-                    ?? new RelayCommand<Window>(Save, CanSave);
+                    ?? (_saveCommand = new RelayCommand<Window>(Save, CanSave));
             }
         }
 
