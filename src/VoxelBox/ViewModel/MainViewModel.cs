@@ -191,7 +191,7 @@ namespace VoxelBox.ViewModel
 		}
 		#endregion
 		#region Quit application command
-		public RelayCommand<MainView> QuitAppCommmand {
+		public RelayCommand<MainView> QuitAppCommand {
 			get {
 				return _quitAppCommand ?? ( _quitAppCommand = new RelayCommand<MainView> ( QuitApp ) );
 			}
@@ -214,7 +214,7 @@ namespace VoxelBox.ViewModel
 		}
 		#endregion
 		#region Force Quit application command
-		public RelayCommand<MainView> ForceQuitAppCommmand {
+		public RelayCommand<MainView> ForceQuitAppCommand {
 			get {
 				return _forceQuitAppCommand ?? (_forceQuitAppCommand = new RelayCommand<MainView> (ForceQuitApp));
 			}
@@ -264,7 +264,7 @@ namespace VoxelBox.ViewModel
 		#endregion
 
 		#region Show learn menu
-		public RelayCommand ShowLearnSceneCommand {
+		public RelayCommand ShowLearnCommand {
 			get {
 				return _showLearnCommand ?? (_showLearnCommand = new RelayCommand(ShowLearn));
 			}

@@ -76,7 +76,7 @@ namespace VoxelBox.Views
 
         private void Window_Closing(object sender, CancelEventArgs e)
         {
-            ViewModel.ForceQuitAppCommmand.Execute(this);
+            ViewModel.ForceQuitAppCommand.Execute(this);
         }
     }
 }
