@@ -18,7 +18,7 @@ namespace VoxelBox.Models
     public class MainModel : ObservableObject {
         #region Public && Private Fields 
         public static int ColorRectWidth = 100, ColorRectHeight = 25;
-        private Color _selecteColor = Color.FromRgb(255, 0, 0);
+        private Color _selectedColor = Color.FromRgb(255, 0, 0);
         private float _saturation = 1, _intensity = 1, _opacity = 1;
         private System.Collections.ObjectModel.ObservableCollection<Rectangle> _savedColors = new System.Collections.ObjectModel.ObservableCollection<Rectangle>();
         private System.Collections.ObjectModel.ObservableCollection<Prefab> _prefabLabels = new System.Collections.ObjectModel.ObservableCollection<Prefab>();
@@ -33,10 +33,10 @@ namespace VoxelBox.Models
         private Rectangle _selectedSavedRectangle;
         private Point3D _hitLocation;
         private Brush _gridBrush;
-        private Prefab _selectPrefab;
+        private Prefab _selectedPrefab;
         private bool _overrideVoxels;
-        private double _oldRightMouseButtonDownPosX;
-        private double _oldRightMouseButtonDownPosY;
+        private double _oldMiddleMouseButtonDownPosX;
+        private double _oldMiddleMouseButtonDownPosY;
         private System.Collections.Generic.List<Voxel> _placedVoxels = new System.Collections.Generic.List<Voxel>();
         private string _voxelCountText = "Voxel count: --";
         private Vector3D _mouseLeftDownStart = new Vector3D(0, 0, 0);
@@ -85,10 +85,10 @@ namespace VoxelBox.Models
 
         // Colors
         public Color SelectedColor {
-            get { return _selecteColor; }
+            get { return _selectedColor; }
             set {
-                if (_selecteColor != value) {
-                    _selecteColor = value;
+                if (_selectedColor != value) {
+                    _selectedColor = value;
                     RaisePropertyChanged("SelectedColor");
                 }
             }
@@ -216,10 +216,10 @@ namespace VoxelBox.Models
             }
         }
         public Prefab SelectedPrefab {
-            get { return _selectPrefab; }
+            get { return _selectedPrefab; }
             set {
-                if (_selectPrefab != value) {
-                    _selectPrefab = value;
+                if (_selectedPrefab != value) {
+                    _selectedPrefab = value;
                     RaisePropertyChanged("SelectedPrefab");
                 }
             }
@@ -553,9 +553,9 @@ namespace VoxelBox.Models
 
                 case BrushType.Replace:
 
-                    var clickedVoxelColor = result.ModelHit;
+                    var modelHitReplace = result.ModelHit;
                     Color clickedColor = Color.FromRgb(255, 0, 255);
-                    foreach (var placedVoxel in PlacedVoxels.Where(placedVoxel => placedVoxel.Geometry.Equals(clickedVoxelColor))) {
+                    foreach (var placedVoxel in PlacedVoxels.Where(placedVoxel => placedVoxel.Geometry.Equals(modelHitReplace))) {
                         clickedColor = placedVoxel.Color;
                         break;
                     }
@@ -704,27 +704,27 @@ namespace VoxelBox.Models
             double dX = newPosition.X, dY = args.GetPosition(Window.GetWindow(ModelGroup)).Y;
 
             int moveX = 0;
-            if (dX > _oldRightMouseButtonDownPosX) {
+            if (dX > _oldMiddleMouseButtonDownPosX) {
                 moveX = -1;
-            } else if (dX < _oldRightMouseButtonDownPosX) {
+            } else if (dX < _oldMiddleMouseButtonDownPosX) {
                 moveX = 1;
             }
 
             int moveY = 0;
-            if (dY > _oldRightMouseButtonDownPosY) {
+            if (dY > _oldMiddleMouseButtonDownPosY) {
                 moveY = 1;
-            } else if (dY < _oldRightMouseButtonDownPosY) {
+            } else if (dY < _oldMiddleMouseButtonDownPosY) {
                 moveY = -1;
             }
-            Vector3D pisVector = Point3D.Subtract(cam.Position, OrbitCenter);
-            oldDistance = pisVector.Length;
+            Vector3D centerToCamera = Point3D.Subtract(cam.Position, OrbitCenter);
+            oldDistance = centerToCamera.Length;
             double height = cam.Position.Y;
 
             n = Vector3D.CrossProduct(cam.LookDirection, cam.UpDirection);
             newPos = cam.Position + n * dXSens * moveX;
 
-            pisVector = Point3D.Subtract(newPos, OrbitCenter);
-            newDistance = pisVector.Length;
+            centerToCamera = Point3D.Subtract(newPos, OrbitCenter);
+            newDistance = centerToCamera.Length;
             if (newDistance > oldDistance) {
                 distDiff = newDistance - oldDistance;
 
@@ -738,8 +738,8 @@ namespace VoxelBox.Models
 
             cam.LookDirection = new Vector3D(OrbitCenter.X - cam.Position.X, OrbitCenter.Y - cam.Position.Y, OrbitCenter.Z - cam.Position.Z);
 
-            pisVector = Point3D.Subtract(cam.Position, OrbitCenter);
-            oldDistance = pisVector.Length;
+            centerToCamera = Point3D.Subtract(cam.Position, OrbitCenter);
+            oldDistance = centerToCamera.Length;
 
             n = cam.UpDirection;
             newPos = cam.Position + n * dYSens * moveY;
@@ -752,12 +752,12 @@ namespace VoxelBox.Models
             cam.Position = newPos - normalizeVector * distDiff;
             cam.LookDirection = new Vector3D(OrbitCenter.X - cam.Position.X, OrbitCenter.Y - cam.Position.Y, OrbitCenter.Z - cam.Position.Z);
 
-            if (Math.Abs(_oldRightMouseButtonDownPosX - dX) > 0.1) {
-                _oldRightMouseButtonDownPosX = dX;
+            if (Math.Abs(_oldMiddleMouseButtonDownPosX - dX) > 0.1) {
+                _oldMiddleMouseButtonDownPosX = dX;
             }
 
-            if (Math.Abs(_oldRightMouseButtonDownPosY - dY) > 0.1) {
-                _oldRightMouseButtonDownPosY = dY;
+            if (Math.Abs(_oldMiddleMouseButtonDownPosY - dY) > 0.1) {
+                _oldMiddleMouseButtonDownPosY = dY;
             }
         }
 
