@@ -321,7 +321,7 @@ namespace VoxelBox.Models
             get { return _saveColorCommand ?? (_saveColorCommand = new RelayCommand(() => SaveColor())); }
         }
         public void SaveColor() {
-            System.Windows.Media.SolidColorBrush brush = new System.Windows.Media.SolidColorBrush(SelectedColor);
+            SolidColorBrush brush = new SolidColorBrush(SelectedColor);
             if (SavedColors.Any(color => color.Fill.ToString() == brush.ToString())) {
                 MessageBox.Show("This color already exists in your saved colors collection.", "Color saving error", MessageBoxButton.OK, MessageBoxImage.Hand, MessageBoxResult.OK);
             } else {
@@ -330,7 +330,7 @@ namespace VoxelBox.Models
                 rect.Height = ColorRectHeight;
                 rect.Width = ColorRectWidth;
                 SavedColors.Add(rect);
-                CanRemoveColor = SavedColors.Count >= 0 ? true : false;
+                CanRemoveColor = SavedColors.Count >= 0;
             }
         }
 
@@ -339,14 +339,14 @@ namespace VoxelBox.Models
         }
         public void RemoveColor() {
             if (SavedColors.Count == 0) {
-                CanRemoveColor = SavedColors.Count > 0 ? true : false;
+                CanRemoveColor = SavedColors.Count > 0;
                 return;
             }
             MessageBoxResult result = MessageBox.Show("Are you sure you want to remove this color?", "Removing color", MessageBoxButton.YesNo, MessageBoxImage.Question, MessageBoxResult.No);
 
             if (result == MessageBoxResult.Yes) {
                 SavedColors.Remove(SelectedSavedRectangle);
-                CanRemoveColor = SavedColors.Count > 0 ? true : false;
+                CanRemoveColor = SavedColors.Count > 0;
             }
 
         }
@@ -572,7 +572,7 @@ namespace VoxelBox.Models
                     var hitModelFocusResult = result.ModelHit;
 
                     foreach (Voxel voxel in PlacedVoxels.Where(placedVoxel => placedVoxel.Geometry.Equals(hitModelFocusResult))) {
-                        OrbitCenter = new Point3D((double)voxel.PositionX, (double)voxel.PositionY, (double)voxel.PositionZ);
+                        OrbitCenter = new Point3D(voxel.PositionX, voxel.PositionY, voxel.PositionZ);
                         return;
                     }
 
@@ -655,16 +655,11 @@ namespace VoxelBox.Models
         /// <param name="vp3d">Send in the viewport3D holding the model3Dgroup</param>
         /// <returns>Returns either a model3Dgroup if found or null.</returns>
         private Model3DGroup GetModel3DGroup(Viewport3D vp3d) {
-            Viewport3D viewPort = vp3d;
-            Model3DGroup result = new Model3DGroup();
-
-            DependencyObject obj = VisualTreeHelper.GetChild(viewPort, 0);
+            DependencyObject obj = VisualTreeHelper.GetChild(vp3d, 0);
             obj = VisualTreeHelper.GetChild(obj, 0);
 
             ModelVisual3D mv3d = obj as ModelVisual3D;
-            Model3DGroup results = mv3d.Content as Model3DGroup;
-
-            return results;
+            return mv3d.Content as Model3DGroup;
         }
 
         public RelayCommand<MouseWheelEventArgs> ZoomCameraCommand {
@@ -700,8 +695,8 @@ namespace VoxelBox.Models
             Vector3D n = Vector3D.CrossProduct(cam.LookDirection, cam.UpDirection);
             Point3D newPos;
 
-            System.Windows.Point newPosition = args.GetPosition(Window.GetWindow(ModelGroup));
-            double dX = newPosition.X, dY = args.GetPosition(Window.GetWindow(ModelGroup)).Y;
+            Point newPosition = args.GetPosition(Window.GetWindow(ModelGroup));
+            double dX = newPosition.X, dY = newPosition.Y;
 
             int moveX = 0;
             if (dX > _oldMiddleMouseButtonDownPosX) {
@@ -788,9 +783,7 @@ namespace VoxelBox.Models
             SavePrefabViewModel savePrefabViewModel = dlg.DataContext as SavePrefabViewModel;
             Prefab emptyPrefab = new Prefab(new System.Collections.Generic.List<Voxel>(PlacedVoxels), "Nameless prefab");
             savePrefabViewModel.EditPrefab = emptyPrefab.Copy();
-            bool? dialogResult = dlg.ShowDialog();
-
-            if (dialogResult.GetValueOrDefault() && dialogResult.HasValue) {
+            if (dlg.ShowDialog() == true) {
                 emptyPrefab.CopyFrom(savePrefabViewModel.EditPrefab);
                 PrefabLabels.Add(emptyPrefab);
                 SelectedPrefab = emptyPrefab;

@@ -12,7 +12,7 @@ namespace VoxelBox.Utility
 			float hh, p, q, t, ff;
 			long i;
 			Color outcol = new Color ();
-			Color back = Color.FromRgb (Convert.ToByte (0), Convert.ToByte (0), Convert.ToByte (0));
+			Color back = Color.FromRgb (0, 0, 0);
 
 			if (S == 0.0f) {
 				return Color.FromRgb (Convert.ToByte (V * 255f), Convert.ToByte (V * 255f), Convert.ToByte (V * 255f));

@@ -455,11 +455,10 @@ namespace VoxelBox.ViewModel
 					for (int x = 0; x < width; x++) {
 						int index = y * stride + 4 * x;
 
-						int index2 = index;
-						byte blue = pixels [index2++];
-						byte green = pixels [index2++];
-						byte red = pixels [index2++];
-						byte alpha = pixels [index2++];
+						byte blue = pixels [index++];
+						byte green = pixels [index++];
+						byte red = pixels [index++];
+						byte alpha = pixels [index++];
 
 						if (alpha > 0) {
 							int tempX = (width / 2) - x - 1;

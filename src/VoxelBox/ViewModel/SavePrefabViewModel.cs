@@ -13,8 +13,8 @@ namespace VoxelBox.ViewModel
     {
         #region Properties
 
-        Prefab _editPrefab = new Prefab(new Models.Voxel(0, 0, 0, (Camera)null), "");
-        public Models.Prefabs.Prefab EditPrefab
+        Prefab _editPrefab = new Prefab(new Models.Voxel(0, 0, 0, null), "");
+        public Prefab EditPrefab
         {
             get
             {

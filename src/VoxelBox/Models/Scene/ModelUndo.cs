@@ -19,8 +19,7 @@ namespace VoxelBox.Models
             TempPlayerModel = new List<List<Voxel>>();
             UndoIndex = 0;
 
-            System.Collections.Generic.List<Voxel> vl = new List<Voxel>();
-            UndoStack.Add(vl);
+            UndoStack.Add(new List<Voxel>());
         }
 
         public List<Voxel> Undo()
@@ -48,8 +47,7 @@ namespace VoxelBox.Models
         {
             RedoStack.Clear();
 
-            System.Collections.Generic.List<Voxel> model = new List<Voxel>(voxels);
-            UndoStack.Insert(0, model);
+            UndoStack.Insert(0, new List<Voxel>(voxels));
         }
 
         public void Clear()
