@@ -1,6 +1,8 @@
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.CommandWpf;
 using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -20,8 +22,8 @@ namespace VoxelBox.Models
         public static int ColorRectWidth = 100, ColorRectHeight = 25;
         private Color _selectedColor = Color.FromRgb(255, 0, 0);
         private float _saturation = 1, _intensity = 1, _opacity = 1;
-        private System.Collections.ObjectModel.ObservableCollection<Rectangle> _savedColors = new System.Collections.ObjectModel.ObservableCollection<Rectangle>();
-        private System.Collections.ObjectModel.ObservableCollection<Prefab> _prefabLabels = new System.Collections.ObjectModel.ObservableCollection<Prefab>();
+        private ObservableCollection<Rectangle> _savedColors = new ObservableCollection<Rectangle>();
+        private ObservableCollection<Prefab> _prefabLabels = new ObservableCollection<Prefab>();
         public Point3D OrbitCenter = new Point3D(0, 5, 0);
         public delegate void UpdateVoxelCount(int i);
         public event UpdateVoxelCount MyVoxelCountEvent;
@@ -37,7 +39,7 @@ namespace VoxelBox.Models
         private bool _overrideVoxels;
         private double _oldMiddleMouseButtonDownPosX;
         private double _oldMiddleMouseButtonDownPosY;
-        private System.Collections.Generic.List<Voxel> _placedVoxels = new System.Collections.Generic.List<Voxel>();
+        private List<Voxel> _placedVoxels = new List<Voxel>();
         private string _voxelCountText = "Voxel count: --";
         private Vector3D _mouseLeftDownStart = new Vector3D(0, 0, 0);
         private HitTestResult _mouseButtonDownHitTestResult;
@@ -142,7 +144,7 @@ namespace VoxelBox.Models
                 }
             }
         }
-        public System.Collections.ObjectModel.ObservableCollection<Rectangle> SavedColors {
+        public ObservableCollection<Rectangle> SavedColors {
             get { return _savedColors; }
             set {
                 if (_savedColors != value) {
@@ -183,7 +185,7 @@ namespace VoxelBox.Models
                 return _gridBrush;
             }
         }
-        public System.Collections.ObjectModel.ObservableCollection<Prefab> PrefabLabels {
+        public ObservableCollection<Prefab> PrefabLabels {
             get { return _prefabLabels; }
             set {
                 if (_prefabLabels != value) {
@@ -193,7 +195,7 @@ namespace VoxelBox.Models
                 }
             }
         }
-        public System.Collections.Generic.List<Voxel> PlacedVoxels {
+        public List<Voxel> PlacedVoxels {
             get { return _placedVoxels; }
             set {
                 if (_placedVoxels != value) {
@@ -255,7 +257,7 @@ namespace VoxelBox.Models
             get { return _undoCommand ?? (_undoCommand = new RelayCommand(() => Undo())); }
         }
         public void Undo() {
-            System.Collections.Generic.List<Voxel> undoVoxels = UndoRedoModel.Undo();
+            List<Voxel> undoVoxels = UndoRedoModel.Undo();
             if (undoVoxels != null) {
                 for (int i = 0; i < PlacedVoxels.Count; i++) {
                     ModelGroup.Children.Remove(PlacedVoxels[i].Geometry);
@@ -276,7 +278,7 @@ namespace VoxelBox.Models
             get { return _redoCommand ?? (_redoCommand = new RelayCommand(() => Redo())); }
         }
         public void Redo() {
-            System.Collections.Generic.List<Voxel> redoVoxels = UndoRedoModel.Redo();
+            List<Voxel> redoVoxels = UndoRedoModel.Redo();
 
             if (redoVoxels != null) {
                 for (int i = 0; i < PlacedVoxels.Count; i++) {
@@ -284,7 +286,7 @@ namespace VoxelBox.Models
                 }
 
 
-                PlacedVoxels = new System.Collections.Generic.List<Voxel>(redoVoxels);
+                PlacedVoxels = new List<Voxel>(redoVoxels);
                 foreach (Voxel v in PlacedVoxels) {
                     ModelGroup.Children.Add(v.Geometry);
                 }
@@ -437,7 +439,7 @@ namespace VoxelBox.Models
                                 int holdX = x1 + signX * i;
                                 int holdY = y1 + signY * j;
                                 int holdZ = z1 + signZ * k;
-                                System.Collections.Generic.List<Voxel> placedVoxels = SelectedPrefab.Place(holdX, holdY, holdZ);
+                                List<Voxel> placedVoxels = SelectedPrefab.Place(holdX, holdY, holdZ);
                                 foreach (var newVoxel in placedVoxels) {
                                     /* If the newVoxel is at or above 0 in the Y axis, check if there already is
                                      * a placed voxel at exactly the same X, Y and Z coordinates. */
@@ -560,7 +562,7 @@ namespace VoxelBox.Models
                         break;
                     }
 
-                    System.Collections.Generic.List<Voxel> voxelsList = new System.Collections.Generic.List<Voxel>(PlacedVoxels);
+                    List<Voxel> voxelsList = new List<Voxel>(PlacedVoxels);
                     foreach (var voxel in voxelsList.Where(placedVoxel => placedVoxel.Color.Equals(clickedColor))) {
                         ChangeVoxelColor(voxel.PositionX, voxel.PositionY, voxel.PositionZ, SelectedColor);
                     }
@@ -586,7 +588,7 @@ namespace VoxelBox.Models
         }
 
         private void ChangeVoxelColor(int x, int y, int z, Color newColor) {
-            System.Collections.Generic.List<Voxel> tempVoxelList = new System.Collections.Generic.List<Voxel>(PlacedVoxels);
+            List<Voxel> tempVoxelList = new List<Voxel>(PlacedVoxels);
             for (int i = 0; i < tempVoxelList.Count; i++) {
 
                 if (tempVoxelList[i].PositionX == x && tempVoxelList[i].PositionY == y && tempVoxelList[i].PositionZ == z) {
@@ -764,7 +766,7 @@ namespace VoxelBox.Models
             get { return _loadedPrefabListBoxCommand ?? (_loadedPrefabListBoxCommand = new RelayCommand<RoutedEventArgs>(LoadedPrefabListBox)); }
         }
         public void LoadedPrefabListBox(RoutedEventArgs args) {
-            PrefabLabels = new System.Collections.ObjectModel.ObservableCollection<Prefab>();
+            PrefabLabels = new ObservableCollection<Prefab>();
             Prefab defaultPrefab = GetDefaultPrefab();
             PrefabLabels.Add(defaultPrefab);
             SelectedPrefab = defaultPrefab;
@@ -781,7 +783,7 @@ namespace VoxelBox.Models
 
             SavePrefabView dlg = new SavePrefabView();
             SavePrefabViewModel savePrefabViewModel = dlg.DataContext as SavePrefabViewModel;
-            Prefab emptyPrefab = new Prefab(new System.Collections.Generic.List<Voxel>(PlacedVoxels), "Nameless prefab");
+            Prefab emptyPrefab = new Prefab(new List<Voxel>(PlacedVoxels), "Nameless prefab");
             savePrefabViewModel.EditPrefab = emptyPrefab.Copy();
             if (dlg.ShowDialog() == true) {
                 emptyPrefab.CopyFrom(savePrefabViewModel.EditPrefab);
@@ -836,7 +838,7 @@ namespace VoxelBox.Models
             int modX = mirrorX ? -1 : 1;
             int modZ = mirrorZ ? -1 : 1;
 
-            System.Collections.Generic.List<Voxel> tempList = new System.Collections.Generic.List<Voxel>(PlacedVoxels);
+            List<Voxel> tempList = new List<Voxel>(PlacedVoxels);
             foreach (var voxel in tempList) {
 
                 int xPos = voxel.PositionX * modX;
