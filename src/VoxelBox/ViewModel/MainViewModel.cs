@@ -311,7 +311,7 @@ namespace VoxelBox.ViewModel
 				OBJExportView objExportView = new OBJExportView ();
 				OBJExporterViewModel objExportViewModel = objExportView.DataContext as OBJExporterViewModel;
 				objExportViewModel.Exporter.VoxelList = voxelList;
-				objExportViewModel.Exporter.SelectedFormatListIndex = 0;
+				objExportViewModel.Exporter.SelectedFormatListIndex = (int)ExportFormat.OBJ;
 
 				if (objExportView.ShowDialog () == true) {
 					SystemSounds.Exclamation.Play();
@@ -336,7 +336,7 @@ namespace VoxelBox.ViewModel
 				OBJExportView objExportView = new OBJExportView ();
 				OBJExporterViewModel objExportViewModel = objExportView.DataContext as OBJExporterViewModel;
 				objExportViewModel.Exporter.VoxelList = voxelList;
-				objExportViewModel.Exporter.SelectedFormatListIndex = 1;
+				objExportViewModel.Exporter.SelectedFormatListIndex = (int)ExportFormat.OVM;
 
 				if (objExportView.ShowDialog () == true) {
 					SystemSounds.Exclamation.Play();
