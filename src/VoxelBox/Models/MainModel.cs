@@ -783,12 +783,12 @@ namespace VoxelBox.Models
 
             SavePrefabView dlg = new SavePrefabView();
             SavePrefabViewModel savePrefabViewModel = dlg.DataContext as SavePrefabViewModel;
-            Prefab emptyPrefab = new Prefab(new List<Voxel>(PlacedVoxels), "Nameless prefab");
-            savePrefabViewModel.EditPrefab = emptyPrefab.Copy();
+            Prefab newPrefab = new Prefab(new List<Voxel>(PlacedVoxels), "Nameless prefab");
+            savePrefabViewModel.EditPrefab = newPrefab.Copy();
             if (dlg.ShowDialog() == true) {
-                emptyPrefab.CopyFrom(savePrefabViewModel.EditPrefab);
-                PrefabLabels.Add(emptyPrefab);
-                SelectedPrefab = emptyPrefab;
+                newPrefab.CopyFrom(savePrefabViewModel.EditPrefab);
+                PrefabLabels.Add(newPrefab);
+                SelectedPrefab = newPrefab;
             }
         }
 
