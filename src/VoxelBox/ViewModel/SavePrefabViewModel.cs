@@ -4,7 +4,6 @@ using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Media.Media3D;
 using VoxelBox.Models.Prefabs;
 
 namespace VoxelBox.ViewModel
