@@ -50,7 +50,6 @@ namespace VoxelBox.ViewModel
             }
         }
 
-        string _getGridOpacityPercentText;
         public string GetGridOpacityPercentText
         {
             get
