@@ -556,14 +556,16 @@ namespace VoxelBox.Models
                 case BrushType.Replace:
 
                     var modelHitReplace = result.ModelHit;
-                    Color clickedColor = Color.FromRgb(255, 0, 255);
+                    Color? clickedColor = null;
                     foreach (var placedVoxel in PlacedVoxels.Where(placedVoxel => placedVoxel.Geometry.Equals(modelHitReplace))) {
                         clickedColor = placedVoxel.Color;
                         break;
                     }
+                    if (clickedColor == null)
+                        break;
 
                     List<Voxel> voxelsList = new List<Voxel>(PlacedVoxels);
-                    foreach (var voxel in voxelsList.Where(placedVoxel => placedVoxel.Color.Equals(clickedColor))) {
+                    foreach (var voxel in voxelsList.Where(placedVoxel => placedVoxel.Color.Equals(clickedColor.Value))) {
                         ChangeVoxelColor(voxel.PositionX, voxel.PositionY, voxel.PositionZ, SelectedColor);
                     }
                     UndoRedoModel.SaveUndoAction(PlacedVoxels);

@@ -105,6 +105,9 @@ namespace VoxelBox.ViewModel
 		private void NewScene()
 		{
 			ResetScene ();
+			if (MainModel.PlacedVoxels.Count > 0) {
+				return;
+			}
 
 			MainModel.PrefabLabels.Clear ();
 			MainModel.PrefabLabels.Add (MainModel.GetDefaultPrefab ());
@@ -180,6 +183,7 @@ namespace VoxelBox.ViewModel
 						MainModel.SelectedPrefab = MainModel.PrefabLabels [0];
 					} else {
 						MainModel.PrefabLabels.Add (MainModel.GetDefaultPrefab());
+						MainModel.SelectedPrefab = MainModel.PrefabLabels [0];
 					}
 
 					MainModel.UndoRedoModel.SaveUndoAction (MainModel.PlacedVoxels);
@@ -430,6 +434,9 @@ namespace VoxelBox.ViewModel
 			}
 
 			ResetScene ();
+			if (MainModel.PlacedVoxels.Count > 0) {
+				return;
+			}
 
 			OpenFileDialog fileDialog = new OpenFileDialog ();
 			fileDialog.DefaultExt = "png";
@@ -475,6 +482,7 @@ namespace VoxelBox.ViewModel
 					}
 				}
 
+				MainModel.UndoRedoModel.SaveUndoAction (MainModel.PlacedVoxels);
 				MainModel.UpdateVoxelCountText (MainModel.PlacedVoxels.Count);
 			}
 		}
